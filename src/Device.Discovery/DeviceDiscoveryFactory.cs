@@ -1,0 +1,7 @@
+namespace Talvedex.Device.Discovery
+{
+    public abstract class DeviceDiscoveryFactory
+    {
+        public abstract DeviceDiscovery GetDeviceDiscovery();
+    }
+}
