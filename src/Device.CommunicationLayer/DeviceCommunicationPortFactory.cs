@@ -1,0 +1,8 @@
+
+namespace Talvedex.Device.CommunicationLayer
+{
+    public abstract class DeviceCommunicationPortFactory
+    {
+        public abstract DeviceCommunicationPort GetDeviceCommunicationPort();
+    }
+}
