@@ -38,9 +38,9 @@ done
 ip -n "$controllers" link set talvedex-c up
 ip -n "$host" link set talvedex-h up
 
-ip netns exec "$controllers" "$standin" network TR-EC2000,2001,0011223344A1 TR-EC2000,2002,0011223344A2 TR-EC2000-BOOT,2003,0011223344A3 > "$tmp/network.log" 2>&1 &
+ip netns exec "$controllers" "$standin" network TR-EC2000,X2000,0011223344A0 TR-EC2000,2001,0011223344A1 TR-EC2000,2002,0011223344A2 TR-EC2000-BOOT,2003,0011223344A3 > "$tmp/network.log" 2>&1 &
 pids+=($!)
-ip netns exec "$controllers" "$standin" serial TR-EC3000,1.4,30001 silent TR-EC3000,1.4,30002 > "$tmp/serial.log" 2>&1 &
+ip netns exec "$controllers" "$standin" serial TR-EC3000,1.4,30001 silent busy TR-EC3000,,30003 TR-EC3000,1.4,123 TR-EC3000,1.4,30002 > "$tmp/serial.log" 2>&1 &
 pids+=($!)
 for log in "$tmp/network.log" "$tmp/serial.log"; do
     until grep -qx ready "$log"; do

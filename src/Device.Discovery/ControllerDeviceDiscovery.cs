@@ -129,15 +129,23 @@ namespace Talvedex.Device.Discovery
             responseSplit = response.Split(new[] { ',' });
             if(responseSplit.Length == 5)
             {
-                string ipAddress = Utils.Utils.FormatToIpAddress(responseSplit[4]);
-
-                // Skip any boot controllers
-                if(!responseSplit[1].Contains("BOOT")&&(ipAddress != "0.0.0.0"))
+                // Skip a malformed reply: a serial number, MAC address or ip address that doesn't convert
+                try
                 {
-                    controllerDeviceInfo = new ControllerDeviceInfo(responseSplit[0], responseSplit[1], Convert.ToInt32(responseSplit[2]), responseSplit[3], responseSplit[4]);
+                    string ipAddress = Utils.Utils.FormatToIpAddress(responseSplit[4]);
 
-                    Trace.WriteLine(controllerDeviceInfo.Manufacturer + " " + controllerDeviceInfo.Model + " " + controllerDeviceInfo.SerialNumber);
-                }               
+                    // Skip any boot controllers
+                    if(!responseSplit[1].Contains("BOOT")&&(ipAddress != "0.0.0.0"))
+                    {
+                        controllerDeviceInfo = new ControllerDeviceInfo(responseSplit[0], responseSplit[1], Convert.ToInt32(responseSplit[2]), responseSplit[3], responseSplit[4]);
+
+                        Trace.WriteLine(controllerDeviceInfo.Manufacturer + " " + controllerDeviceInfo.Model + " " + controllerDeviceInfo.SerialNumber);
+                    }               
+                }
+                catch(Exception ex)
+                {
+                    Trace.WriteLine(ex.Message);
+                }
             }
 
             return controllerDeviceInfo;

@@ -27,27 +27,36 @@ namespace Talvedex.Device.Discovery
 
                 foreach(string portName in portNames)
                 {
-                    deviceCommunicationPort.Address = portName;
-
-                    deviceCommunicationPort.Open(false);
-                    deviceCommunicationPort.SendMessage(BroadcastMessage, 50);
-
-                    string response = deviceCommunicationPort.ReceiveMessage(true);
-                    string serialNumber = null;                   
-
-                    if(!string.IsNullOrEmpty(response))
+                    // a port that fails is skipped, so that the remaining ports are still scanned
+                    try
                     {
-                        deviceCommunicationPort.SendMessage("ES", 50);
-                        serialNumber = deviceCommunicationPort.ReceiveMessage(true);
+                        deviceCommunicationPort.Address = portName;
 
-                        SerialDeviceInfo deviceInfo = PopulateControllerInfo(response, serialNumber, portName);
-                        if(deviceInfo != null)
+                        deviceCommunicationPort.Open(false);
+                        deviceCommunicationPort.SendMessage(BroadcastMessage, 50);
+
+                        string response = deviceCommunicationPort.ReceiveMessage(true);
+                        string serialNumber = null;                   
+
+                        if(!string.IsNullOrEmpty(response))
                         {
-                            NotifyDeviceFound(deviceInfo);
-                        }
-                    }
+                            deviceCommunicationPort.SendMessage("ES", 50);
+                            serialNumber = deviceCommunicationPort.ReceiveMessage(true);
 
-                    deviceCommunicationPort.Close();
+                            SerialDeviceInfo deviceInfo = PopulateControllerInfo(response, serialNumber, portName);
+                            if(deviceInfo != null)
+                            {
+                                NotifyDeviceFound(deviceInfo);
+                            }
+                        }
+
+                        deviceCommunicationPort.Close();
+                    }
+                    catch(Exception ex)
+                    {
+                        deviceCommunicationPort.Close();
+                        Trace.WriteLine(ex.Message);
+                    }
                 }
             }
             catch(Exception ex)
@@ -63,16 +72,16 @@ namespace Talvedex.Device.Discovery
             response = response.Replace("\n", string.Empty);
             response = response.Replace(">", string.Empty);
 
-            serialNumber = serialNumber.Replace("\r", string.Empty);
+            serialNumber = (serialNumber ?? string.Empty).Replace("\r", string.Empty);
             serialNumber = serialNumber.Replace("\n", string.Empty);
             serialNumber = serialNumber.Replace(">", string.Empty);
-            serialNumber = serialNumber.Substring(0, DummySerialNumber.Length);
+            serialNumber = serialNumber.Substring(0, Math.Min(serialNumber.Length, DummySerialNumber.Length));
             serialNumber = Regex.Replace(serialNumber, @"\D+", string.Empty);
 
             int sn = 0;
             int.TryParse(serialNumber, out sn);
 
-            string model = response.Substring(2, response.IndexOf(' ') - 2);
+            string model = response.Substring(2).Split(' ')[0];
 
             return new SerialDeviceInfo("Talvedex", model, sn, portName);
         }

@@ -1,6 +1,7 @@
 // Stand-in for Talvedex controllers, for stubs/with-controllers.sh: not a device, only what the discovery talks to.
 // network MODEL,SERIAL,MACHEX ...: answers each search datagram on UDP 30311 with one datagram a controller to UDP 30310.
-// serial MODEL,FIRMWARE,SERIAL|silent ...: a pseudo-terminal each at /dev/ttyUSBn, a controller answering vr and ES, or silent.
+// serial MODEL,FIRMWARE,SERIAL|silent|busy ...: a pseudo-terminal each at /dev/ttyUSBn, a controller answering vr and ES,
+// or silent; a busy port leads to /dev/null, which refuses to be opened as a serial port.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,6 +74,13 @@ namespace Talvedex.Device.ControllerStandIn
             List<FileStream> slaves = new List<FileStream>();
             for (int n = 0; n < controllers.Length; n++)
             {
+                if (controllers[n] == "busy")
+                {
+                    File.CreateSymbolicLink("/dev/ttyUSB" + n, "/dev/null");
+                    Console.WriteLine("/dev/ttyUSB" + n);
+                    continue;
+                }
+
                 int master = posix_openpt(O_RDWR | O_NOCTTY);
                 if (master < 0 || grantpt(master) != 0 || unlockpt(master) != 0)
                 {
@@ -113,7 +121,7 @@ namespace Talvedex.Device.ControllerStandIn
                 string answer = string.Empty;
                 if (command == "vr")
                 {
-                    answer = controller[0] + " " + controller[1];
+                    answer = (controller[0] + " " + controller[1]).TrimEnd();
                 }
                 else if (command == "ES")
                 {

@@ -21,7 +21,7 @@ namespace Talvedex.Device.Discovery.Tests
         }
 
         [Fact]
-        public void NetworkDiscoveryReportsTheControllersButNotTheBootOne()
+        public void NetworkDiscoveryReportsTheControllersButNotTheBootOrMalformedOnes()
         {
             string standInAddress = RequireControllerStandIn();
 
@@ -35,14 +35,17 @@ namespace Talvedex.Device.Discovery.Tests
         }
 
         [Fact]
-        public void SerialDiscoveryReportsEachControllerWithItsPortAndSkipsTheSilentPort()
+        public void SerialDiscoveryReportsEachControllerWithItsPortAndSkipsTheSilentAndBusyPorts()
         {
             RequireControllerStandIn();
 
+            // ttyUSB3 answers vr without a firmware version, ttyUSB4 answers ES with a serial number of three digits
             Assert.Equal(new[]
             {
+                "Talvedex TR-EC3000 123 /dev/ttyUSB4",
                 "Talvedex TR-EC3000 30001 /dev/ttyUSB0",
-                "Talvedex TR-EC3000 30002 /dev/ttyUSB2"
+                "Talvedex TR-EC3000 30002 /dev/ttyUSB5",
+                "Talvedex TR-EC3000 30003 /dev/ttyUSB3"
             }, Discover(Enums.Enums.DiscoveryType.Serial).OrderBy(device => device));
         }
 
