@@ -49,14 +49,13 @@ namespace Talvedex.Device.Discovery
                                 NotifyDeviceFound(deviceInfo);
                             }
                         }
-
-                        deviceCommunicationPort.Close();
                     }
                     catch(Exception ex)
                     {
-                        deviceCommunicationPort.Close();
                         Trace.WriteLine(ex.Message);
                     }
+
+                    deviceCommunicationPort.Close();
                 }
             }
             catch(Exception ex)

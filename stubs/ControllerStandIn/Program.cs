@@ -74,10 +74,11 @@ namespace Talvedex.Device.ControllerStandIn
             List<FileStream> slaves = new List<FileStream>();
             for (int n = 0; n < controllers.Length; n++)
             {
+                string portName = "/dev/ttyUSB" + n;
                 if (controllers[n] == "busy")
                 {
-                    File.CreateSymbolicLink("/dev/ttyUSB" + n, "/dev/null");
-                    Console.WriteLine("/dev/ttyUSB" + n);
+                    File.CreateSymbolicLink(portName, "/dev/null");
+                    Console.WriteLine(portName);
                     continue;
                 }
 
@@ -90,7 +91,6 @@ namespace Talvedex.Device.ControllerStandIn
 
                 // held open, so that the master never reads EIO when the discovery closes the port
                 slaves.Add(File.Open(slave, FileMode.Open, FileAccess.ReadWrite));
-                string portName = "/dev/ttyUSB" + n;
                 File.CreateSymbolicLink(portName, slave);
                 Console.WriteLine(portName);
 
