@@ -49,10 +49,8 @@ namespace Talvedex.Device.Discovery
                         {
                             if (IsIPAddress(address.Address.ToString()) == true)
                             {
-                                IPAddress ipAddress = IPAddress.Parse(address.Address.ToString());
-
                                 // Don't send it to the loop back adapter
-                                if (IPAddress.IsLoopback(ipAddress) != true)
+                                if (IPAddress.IsLoopback(address.Address) != true)
                                 {
                                     Trace.WriteLine(address.Address);
 
@@ -166,7 +164,7 @@ namespace Talvedex.Device.Discovery
 
         // use a separate timer loop check
         // used dedicated thread, otherwise it will block due to the receivemessage task
-        private void StartDiscoveryTimer(double timerPreset = 1000)
+        private void StartDiscoveryTimer(double timerPreset = DefaultTimeout)
         {
             Thread thread = new Thread(DiscoveryTimerTask)
             {
