@@ -18,14 +18,14 @@ namespace Talvedex.Device.Discovery
         // MAC address is supplied as a plain hex string and requires formatting with :
         private string FormatMACAddress(string macAddress)
         {
-            string formatedMacAddress = string.Empty;
+            string formattedMacAddress = string.Empty;
 
-            for (int x = 0; x < macAddress.Length; x++, x++)
+            for (int x = 0; x < macAddress.Length; x += 2)
             {
-                formatedMacAddress = formatedMacAddress + macAddress.Substring(x, 2) + ":";
+                formattedMacAddress = formattedMacAddress + macAddress.Substring(x, 2) + ":";
             }
 
-            return formatedMacAddress = formatedMacAddress.Substring(0, formatedMacAddress.Length - 1);
+            return formattedMacAddress.Substring(0, formattedMacAddress.Length - 1);
         }
         #endregion
     }
