@@ -6,15 +6,15 @@ namespace Talvedex.Device.CommunicationLayer
     {
         public DeviceCommunicationPortFactory CreateFactory(Enums.Enums.CommunicationMedium communicationMedium)
         {
-            DeviceCommunicationPortFactory communicationFactory = null;
+            DeviceCommunicationPortFactory deviceCommunicationPortFactory = null;
             switch(communicationMedium)
             {
                 case Enums.Enums.CommunicationMedium.Ethernet:
-                    communicationFactory = new EthernetDeviceCommunicationPortFactory();
+                    deviceCommunicationPortFactory = new EthernetDeviceCommunicationPortFactory();
                     break;
             }
 
-            return communicationFactory;
+            return deviceCommunicationPortFactory;
         }
 
         public DeviceCommunicationPort CreateDeviceCommunicationPort(DeviceCommunicationPortFactory deviceCommunicationPortFactory)

@@ -7,23 +7,23 @@ namespace Talvedex.Device.Discovery
     {
         public DeviceDiscoveryFactory CreateFactory(Enums.Enums.DiscoveryType discoveryType)
         {
-            DeviceDiscoveryFactory communicationFactory = null;
+            DeviceDiscoveryFactory deviceDiscoveryFactory = null;
             switch(discoveryType)
             {
                 case Enums.Enums.DiscoveryType.Emulated:
-                    communicationFactory = new EmulatedControllerDeviceDiscoveryFactory();
+                    deviceDiscoveryFactory = new EmulatedControllerDeviceDiscoveryFactory();
                     break;
                 case Enums.Enums.DiscoveryType.Network:
-                    communicationFactory = new ControllerDeviceDiscoveryFactory();
+                    deviceDiscoveryFactory = new ControllerDeviceDiscoveryFactory();
                     break;
                 case Enums.Enums.DiscoveryType.Serial:
-                    communicationFactory = new SerialControllerDeviceDiscoveryFactory();
+                    deviceDiscoveryFactory = new SerialControllerDeviceDiscoveryFactory();
                     break;
                 case Enums.Enums.DiscoveryType.Usb:
                     throw new NotSupportedException(string.Format("{0} discovery type not currently supported", discoveryType));
             }
 
-            return communicationFactory;
+            return deviceDiscoveryFactory;
         }
 
         public DeviceDiscovery CreateDeviceDiscovery(DeviceDiscoveryFactory deviceDiscoveryFactory)
